@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameStart : MonoBehaviour {
+
+	public void LaunchGame(){
+		Application.LoadLevel("HandMadeFinalLevel");
+	}
+}
