@@ -32,9 +32,9 @@ public static class Level
         ending.text = "The End";
         ending.material.color = new Color(1, 1, 1, 0);
         new GameObject("Quote").AddComponent<Text>();
-        AddObstacle(0, 0, 3, 4, 3, 0.9f);
-        AddObstacle(5, 3, 6, 3, 1, 0.5f);
-        AddObstacle(2, -3, 8, 3, 2, 0.3f);
+        AddObstacle(0, 0, 3, 3, 0.9f);
+        AddObstacle(5, 3, 6, 1, 0.5f);
+        AddObstacle(2, -3, 8, 2, 0.3f);
         Box("TheEnd", 0, 14, 40, 1).AddComponent<TheEnd>().GetComponent<Collider2D>().isTrigger = false;
         GameObject.Instantiate(Resources.Load("Agent")).name = "Agent";
     }
@@ -49,9 +49,9 @@ public static class Level
         return box;
     }
 
-    static void AddObstacle(int colour, float x, float y, float width, float friction, float deathProbability)
+    static void AddObstacle(int colour, float x, float y, float friction, float deathProbability)
     {
-        Obstacle obstacle = Box("Obstacle " + colour, x, y, width, 1).AddComponent<Obstacle>();
+        Obstacle obstacle = Box("Obstacle " + colour, x, y, 3, 1).AddComponent<Obstacle>();
         obstacle.ObstacleColor = colour;
         obstacle.Friction = friction;
         obstacle.DeathProbability = deathProbability;
