@@ -41,7 +41,7 @@ public class Darkness : MonoBehaviour {
     }
     // Update is called once per frame
     void Update () {
-        gameOver = Agent.organism.Count == 0;
+        gameOver = gameOver || Agent.organism.Count == 0;
         fatalProgressionOfDoom();
         if (gameOver)
         {

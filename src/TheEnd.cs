@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class TheEnd : MonoBehaviour {
-    void onCollisionEnter2D()
+    void OnCollisionEnter2D()
     {
         GameObject other = GameObject.Find("Quote");
         Text text = other.GetComponent<Text>();

@@ -124,4 +124,15 @@ public class GameTests
         Assert.DoesNotContain("GameOver", Level.Run("wait 34"));
         Assert.EndsWith("Ending: The End (1.00) | log: GameOver | quit", Level.Run("wait 2"));
     }
+
+    [Fact]
+    public void ReachingTheEndQuotesNewtonAndEndsTheGame()
+    {
+        Level.Run("start");
+        Put(Lead, "TheEnd");
+        Assert.Contains("Quote: \"If I have seen farther", Level.Run("wait 1"));
+        Assert.NotEmpty(Agent.organism);
+        Assert.True(Darkness.gameOver);
+        Assert.EndsWith("log: GameOver | quit", Level.Run("wait 35"));
+    }
 }
