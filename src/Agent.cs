@@ -147,6 +147,10 @@ public class Agent : MonoBehaviour {
             size = 0.3f;
             lifetime = maxLifespan;
             globalSpeedFactor = defaultSpeed;
+            if (inTutorial)
+            {
+                StartCoroutine(tutorial());
+            }
         }
         else
         {

@@ -135,4 +135,18 @@ public class GameTests
         Assert.True(Darkness.gameOver);
         Assert.EndsWith("log: GameOver | quit", Level.Run("wait 35"));
     }
+
+    [Fact]
+    public void TutorialCellAgesOnlyAfterItsOffspringAreGone()
+    {
+        Level.Run("start");
+        Agent lead = Lead;
+        Step("5");
+        Level.Run("click 100 300");
+        Step("1");
+        Assert.Equal(float.MaxValue, lead.lifetime);
+        Agent.organism[1].Die();
+        Step("0.1");
+        Assert.InRange(lead.lifetime, 39.8f, 40);
+    }
 }
