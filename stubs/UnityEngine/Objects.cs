@@ -113,11 +113,10 @@ public class MonoBehaviour : Component
 
 public class Material
 {
-    Dictionary<string, Color> colors = new Dictionary<string, Color>();
-    public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-    public Color GetColor(string name) => colors.GetValueOrDefault(name, new Color(1, 1, 1));
-    public void SetColor(string name, Color value) => colors[name] = value;
-    internal Material Copy() => new Material { colors = new Dictionary<string, Color>(colors) };
+    public Color color = new Color(1, 1, 1);
+    public Color GetColor(string name) => color;
+    public void SetColor(string name, Color value) => color = value;
+    internal Material Copy() => (Material)MemberwiseClone();
 }
 
 public class Renderer : Component
