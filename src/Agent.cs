@@ -254,6 +254,7 @@ public class Agent : MonoBehaviour {
             yield return null;
         }
         growthRate = 0.001f;
+        getOut = false;
         while (!getOut)
         {
             getOut = Input.anyKeyDown;

@@ -144,7 +144,11 @@ public class GameTests
         Step("5");
         Level.Run("click 100 300");
         Step("1");
+        Agent.organism[1].Die();
+        Step("0.1");
         Assert.Equal(float.MaxValue, lead.lifetime);
+        Level.Run("key");
+        Step("1");
         Agent.organism[1].Die();
         Step("0.1");
         Assert.InRange(lead.lifetime, 39.8f, 40);
