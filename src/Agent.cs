@@ -239,7 +239,9 @@ public class Agent : MonoBehaviour {
         }
         if (Random.value < obstacle.DeathProbability)
         {
+            organismColors[colourIndex]--;
             colourIndex = obstacle.ObstacleColor;
+            organismColors[colourIndex]++;
         }
 
     }

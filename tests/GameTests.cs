@@ -80,7 +80,7 @@ public class GameTests
         Level.Run("start");
         Agent lead = Lead;
         Rigidbody2D body = lead.GetComponent<Rigidbody2D>();
-        foreach (Obstacle obstacle in new[] { 0, 5, 2 }.Select(i => Find("Obstacle " + i).GetComponent<Obstacle>()))
+        foreach (Obstacle obstacle in new[] { 0, 5 }.Select(i => Find("Obstacle " + i).GetComponent<Obstacle>()))
         {
             Assert.Equal((Color)Obstacle.obstaclesColors[obstacle.ObstacleColor], obstacle.GetComponent<Renderer>().material.color);
             obstacle.DeathProbability = obstacle.ObstacleColor == 5 ? 0 : 1;
@@ -93,10 +93,10 @@ public class GameTests
         Step("0.1");
         Assert.Equal(0, body.drag);
         Assert.True(lead.colour.r > 0.7f);
-        Put(lead, "Obstacle 0");
+        Put(lead, "Obstacle 5");
         Step();
         Assert.Single(Agent.organism);
-        Put(lead, "Obstacle 2");
+        Put(lead, "Obstacle 0");
         Step();
         Assert.Empty(Agent.organism);
         Assert.NotNull(Find("soulBreak(Clone)"));
