@@ -11,7 +11,7 @@ public class Agent : MonoBehaviour {
     private const float initialSize = 0.01f;
     private const float defaultAngularDrag = 2.0f;
     private const float defaultSpeed = 0.02f;
-    private const float angleDOr = 2.3999631f; 
+    private const float goldenAngle = 2.3999631f; 
     public float lifetime;
     public float size;
     public static List<Agent> organism;
@@ -62,20 +62,20 @@ public class Agent : MonoBehaviour {
             colour = Color.black;
             organismColors[colourIndex]--;
             rdr.sortingLayerName = "Dead";
-            GameObject souul = new GameObject();
+            GameObject soul = new GameObject();
             if (aViolentDeath)
             {
-                souul = Instantiate(Resources.Load("soulBreak")) as GameObject;
+                soul = Instantiate(Resources.Load("soulBreak")) as GameObject;
             }
             else
             {
-                souul = Instantiate(Resources.Load("soul")) as GameObject;
+                soul = Instantiate(Resources.Load("soul")) as GameObject;
             }
-            souul.transform.position = this.transform.position;
-            souul.transform.localScale = this.transform.localScale; 
-            souul.transform.eulerAngles = Vector3.up;
+            soul.transform.position = this.transform.position;
+            soul.transform.localScale = this.transform.localScale; 
+            soul.transform.eulerAngles = Vector3.up;
             Destroy(this.gameObject, 10);
-            Destroy(souul.gameObject, 50);
+            Destroy(soul.gameObject, 50);
             dead = true;
         }
         else
@@ -90,7 +90,7 @@ public class Agent : MonoBehaviour {
         agentObject.name = "Offspring of " + this.name;
         Agent child = agentObject.GetComponent<Agent>();
         phylotaxyIndex++;
-        agentObject.transform.position = this.transform.position + new Vector3(Mathf.Cos(angleDOr * phylotaxyIndex), Mathf.Sin(angleDOr * phylotaxyIndex)) * size;
+        agentObject.transform.position = this.transform.position + new Vector3(Mathf.Cos(goldenAngle * phylotaxyIndex), Mathf.Sin(goldenAngle * phylotaxyIndex)) * size;
 
         child.colourIndex = organism[0].colourIndex;
         return child;
