@@ -125,8 +125,8 @@ public class Agent : MonoBehaviour {
         }
         else
         {
-            var targetPosition = new Vector2(organism[0].transform.position.x, organism[0].transform.position.y) - new Vector2(this.transform.position.x, this.transform.position.y);
-            rgdbdy.AddForce(targetPosition.normalized * 2);
+            var towardsLead = new Vector2(organism[0].transform.position.x, organism[0].transform.position.y) - new Vector2(this.transform.position.x, this.transform.position.y);
+            rgdbdy.AddForce(towardsLead.normalized * 2);
         }
     }
 
@@ -181,19 +181,19 @@ public class Agent : MonoBehaviour {
         }
         //Reproduce
         bool wantsToReproduce = (Input.anyKeyDown || Input.GetMouseButtonDown(0)) && lifetime > 0 && organism[0] == this;
-        bool clickingOnUI = true;
+        bool clickingOnAgent = true;
         if (wantsToReproduce)
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             Vector3 ClickWorldPosition = ray.origin + ray.direction * -Camera.main.gameObject.transform.position.z;
             RaycastHit2D hit = Physics2D.Raycast(ClickWorldPosition, Vector2.zero);
-            clickingOnUI = hit.collider != null && hit.collider.tag == "Agent";
+            clickingOnAgent = hit.collider != null && hit.collider.tag == "Agent";
         }
-        if (wantsToReproduce && !inObstacle && !clickingOnUI)
+        if (wantsToReproduce && !inObstacle && !clickingOnAgent)
         {
             Reproduce(latestColorSelected);
         }
-        if (wantsToReproduce && !clickingOnUI)
+        if (wantsToReproduce && !clickingOnAgent)
         {
             clickMarker();
         }
@@ -204,14 +204,14 @@ public class Agent : MonoBehaviour {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         Vector3 ClickWorldPosition = ray.origin + ray.direction * -Camera.main.gameObject.transform.position.z;
         direction = (ClickWorldPosition - organism[0].transform.position).normalized;
-        GameObject clickMarkerPrefab = Instantiate(Resources.Load("UI/ClickMarkerCanvas")) as GameObject;
-        Ripple ripple = clickMarkerPrefab.GetComponent<Ripple>();
-        clickMarkerPrefab.transform.position = ClickWorldPosition;
+        GameObject clickMarkerObject = Instantiate(Resources.Load("UI/ClickMarkerCanvas")) as GameObject;
+        Ripple ripple = clickMarkerObject.GetComponent<Ripple>();
+        clickMarkerObject.transform.position = ClickWorldPosition;
     }
     public void collideWithObstacle(Obstacle obstacle)
     {
-        bool violatesPhylotaxy = organismColors[obstacle.ObstacleColor] > 0;
-        if (!violatesPhylotaxy && Random.value < obstacle.DeathProbability)
+        bool organismHasObstacleColour = organismColors[obstacle.ObstacleColor] > 0;
+        if (!organismHasObstacleColour && Random.value < obstacle.DeathProbability)
         {
             Die(true);
         }
