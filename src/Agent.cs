@@ -15,7 +15,7 @@ public class Agent : MonoBehaviour {
     public float lifetime;
     public float size;
     public static List<Agent> organism;
-    private float globalSpeedFactor = 0.02f;
+    private float globalSpeedFactor = defaultSpeed;
     private Rigidbody2D rgdbdy;
     public Color currentObstacleColor = Color.blue;
     public Color colour
@@ -143,7 +143,7 @@ public class Agent : MonoBehaviour {
             colourIndex = defaultColour;
             rgdbdy.isKinematic = true;
             organismColors = new int[Obstacle.obstaclesColors.Length];  
-            organismColors[0] = 1;
+            organismColors[defaultColour] = 1;
             size = 0.3f;
             lifetime = maxLifespan;
             globalSpeedFactor = defaultSpeed;
@@ -255,7 +255,7 @@ public class Agent : MonoBehaviour {
             getOut = Input.anyKeyDown && (timer += Time.deltaTime) < 10f;
             yield return null;
         }
-        growthRate = 0.001f;
+        growthRate = defaultGrowthRate;
         getOut = false;
         while (!getOut)
         {
