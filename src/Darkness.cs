@@ -75,8 +75,7 @@ public class Darkness : MonoBehaviour {
 
     void OnTriggerEnter2D(Collider2D coll)
     {
-        Agent agent;
-        agent = coll.gameObject.GetComponent<Agent>();
+        Agent agent = coll.gameObject.GetComponent<Agent>();
         if (agent != null)
         {
             agent.Die(false);
