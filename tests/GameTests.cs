@@ -5,7 +5,7 @@ using Xunit;
 // The game keeps its state in statics: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job, played through the example's menu and level with the commands a user types.
+// Played through the example's menu and level with the commands a user types.
 public class GameTests
 {
     public GameTests()
